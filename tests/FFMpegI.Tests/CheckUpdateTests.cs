@@ -67,10 +67,6 @@ namespace FFMpegI.Tests
 
     public class CheckUpdateTests : IClassFixture<UpdateServer>
     {
-        public CheckUpdateTests(UpdateServer server)
-        {
-        }
-
         [Fact]
         public void ListedProgramGetsTheVersionOfItsOwnLine()
         {
