@@ -35,19 +35,20 @@ namespace FFMpegI
             {
                 // A missing presets file on first start lands in the catch and shows an error,
                 // leaving the list empty.
-                FileStream stream = new FileStream(ppath, FileMode.Open);
-                BinaryReader br = new BinaryReader(stream);
-                // The file is a flat run of records, three length-prefixed strings each, read
-                // until the end of the stream.
-                while (stream.Position < stream.Length)
+                using (FileStream stream = new FileStream(ppath, FileMode.Open))
                 {
-                    Preset aux = new Preset();
-                    aux.PresetName = br.ReadString();
-                    aux.CommandLine = br.ReadString();
-                    aux.FileExt = br.ReadString();
-                    ComboBoxPresets.Items.Add(aux);
+                    BinaryReader br = new BinaryReader(stream);
+                    // The file is a flat run of records, three length-prefixed strings each, read
+                    // until the end of the stream.
+                    while (stream.Position < stream.Length)
+                    {
+                        Preset aux = new Preset();
+                        aux.PresetName = br.ReadString();
+                        aux.CommandLine = br.ReadString();
+                        aux.FileExt = br.ReadString();
+                        ComboBoxPresets.Items.Add(aux);
+                    }
                 }
-                stream.Close();
             }
             catch (Exception ex)
             {
