@@ -14,12 +14,14 @@ namespace Updater
 
         public string getVersionByProgramName(string programName)
         {
-			WebClient wc = new WebClient();
             string str;
             string versionFound = null;
             // The whole list is decoded as ASCII; lines are expected to hold a program name and a
             // four-part version.
-            str = Encoding.ASCII.GetString(wc.DownloadData(@"http://www.alvaria.example//dbaseversions.txt"));
+            using (WebClient wc = new WebClient())
+            {
+                str = Encoding.ASCII.GetString(wc.DownloadData(@"http://www.alvaria.example//dbaseversions.txt"));
+            }
             StringReader sr = new StringReader(str);
             // Peek returns -1 at the end, and also stops the loop early if a line starts with a
             // NUL character.
@@ -40,7 +42,6 @@ namespace Updater
                 }
             }
             sr.Close();
-			wc.Dispose();
 			if (versionFound != null)
 			{
 				return versionFound;
