@@ -62,10 +62,10 @@ namespace FFMpegI
 				// including no match, is swallowed silently.
 				try
 				{
-                string programVersion = (new Updater.CheckUpdate()).getVersionByProgramName(System.Windows.Forms.Application.ProductName.ToString());
+                string programVersion = (new Updater.CheckUpdate()).getVersionByProgramName(System.Windows.Forms.Application.ProductName);
                 // Any difference counts, not only a newer number, so a build ahead of the listed
                 // version also gets the warning.
-                if (!programVersion.Equals(System.Windows.Forms.Application.ProductVersion.ToString()))
+                if (!programVersion.Equals(System.Windows.Forms.Application.ProductVersion))
                 {
                     MessageBox.Show("An update is available for this program.\nGo to http://pelnorixcastro.example/\nto download the new version: v" + programVersion,
 						"Warning!", MessageBoxButton.OK, MessageBoxImage.Warning);
